@@ -51,6 +51,24 @@ namespace TALDAVIO.NavApi.Activities.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Applies the customer ledger entries marked with the Applies-to ID of a journal line to that line.
+        /// </summary>
+        public static string ApplyLedgerEntriesCodeUnit_Description {
+            get {
+                return ResourceManager.GetString("ApplyLedgerEntriesCodeUnit_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply Ledger Entries.
+        /// </summary>
+        public static string ApplyLedgerEntriesCodeUnit_DisplayName {
+            get {
+                return ResourceManager.GetString("ApplyLedgerEntriesCodeUnit_DisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Authentication.
         /// </summary>
         public static string Authentication_Category {
@@ -128,6 +146,60 @@ namespace TALDAVIO.NavApi.Activities.Properties {
         public static string Do {
             get {
                 return ResourceManager.GetString("Do", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Finds the Cash Receipt Journal lines of a journal that match the filter.
+        /// </summary>
+        public static string FindCashRecieptJournalLines_Description {
+            get {
+                return ResourceManager.GetString("FindCashRecieptJournalLines_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Find Cash Receipt Journal Lines.
+        /// </summary>
+        public static string FindCashRecieptJournalLines_DisplayName {
+            get {
+                return ResourceManager.GetString("FindCashRecieptJournalLines_DisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Specifies the Filter.
+        /// </summary>
+        public static string FindCashRecieptJournalLines_Filter_Description {
+            get {
+                return ResourceManager.GetString("FindCashRecieptJournalLines_Filter_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Filter.
+        /// </summary>
+        public static string FindCashRecieptJournalLines_Filter_DisplayName {
+            get {
+                return ResourceManager.GetString("FindCashRecieptJournalLines_Filter_DisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Specifies the Journal Lines.
+        /// </summary>
+        public static string FindCashRecieptJournalLines_JournalLines_Description {
+            get {
+                return ResourceManager.GetString("FindCashRecieptJournalLines_JournalLines_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Journal Lines.
+        /// </summary>
+        public static string FindCashRecieptJournalLines_JournalLines_DisplayName {
+            get {
+                return ResourceManager.GetString("FindCashRecieptJournalLines_JournalLines_DisplayName", resourceCulture);
             }
         }
         
@@ -632,6 +704,42 @@ namespace TALDAVIO.NavApi.Activities.Properties {
         public static string Timeout_Error {
             get {
                 return ResourceManager.GetString("Timeout_Error", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Updates a Cash Receipt Journal line.
+        /// </summary>
+        public static string UpdateCashRecieptJournalLine_Description {
+            get {
+                return ResourceManager.GetString("UpdateCashRecieptJournalLine_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update Cash Receipt Journal Line.
+        /// </summary>
+        public static string UpdateCashRecieptJournalLine_DisplayName {
+            get {
+                return ResourceManager.GetString("UpdateCashRecieptJournalLine_DisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Specifies the Journal Line.
+        /// </summary>
+        public static string UpdateCashRecieptJournalLine_JournalLine_Description {
+            get {
+                return ResourceManager.GetString("UpdateCashRecieptJournalLine_JournalLine_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Journal Line.
+        /// </summary>
+        public static string UpdateCashRecieptJournalLine_JournalLine_DisplayName {
+            get {
+                return ResourceManager.GetString("UpdateCashRecieptJournalLine_JournalLine_DisplayName", resourceCulture);
             }
         }
         
