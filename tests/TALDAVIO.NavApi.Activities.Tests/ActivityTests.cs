@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using NavService.CashReceiptJournals;
@@ -59,10 +58,7 @@ namespace TALDAVIO.NavApi.Activities.Tests
         public void A_failing_activity_faults_the_workflow_unless_ContinueOnError_is_set()
         {
             // Nothing listens on this port.
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = ServiceTests.FreePort();
             GetItemIOSItems Activity(bool continueOnError) => new GetItemIOSItems
             {
                 BaseURL = new InArgument<string>($"http://127.0.0.1:{port}"),

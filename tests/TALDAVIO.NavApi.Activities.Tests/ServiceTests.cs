@@ -23,12 +23,19 @@ namespace TALDAVIO.NavApi.Activities.Tests
         private const string Company = "My Company #1", User = "robot", Password = "secret";
         private static readonly Lazy<string> Server = new Lazy<string>(() => Start(null));
 
-        private static string Start(string domain)
+        /// <summary>A port on 127.0.0.1 that nothing listens on now.</summary>
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
+            return port;
+        }
+
+        private static string Start(string domain)
+        {
+            var port = FreePort();
             new Thread(new NavServer.Server(port, Company, User, Password, domain).Run) { IsBackground = true }.Start();
             return $"http://127.0.0.1:{port}";
         }
