@@ -41,6 +41,11 @@ namespace TALDAVIO.NavApi.Activities.Tests
             Assert.Equal(DBNull.Value, table.Rows[0]["Description"]);
             Assert.Equal("second", table.Rows[1]["Description"]);
 
+            var nullable = (DataTable)WorkflowInvoker.Invoke(new ObjectsToDataTable { Objects = new InArgument<IEnumerable<object>>(new object[] { new { Qty = (int?)3 }, new { Qty = (int?)null } }) })["OutputDataTable"];
+            Assert.Equal(typeof(int), nullable.Columns["Qty"].DataType);
+            Assert.Equal(3, nullable.Rows[0]["Qty"]);
+            Assert.Equal(DBNull.Value, nullable.Rows[1]["Qty"]);
+
             var empty = (DataTable)WorkflowInvoker.Invoke(new ObjectsToDataTable { Objects = new InArgument<IEnumerable<object>>(new object[0]) })["OutputDataTable"];
             Assert.Empty(empty.Columns);
             Assert.Empty(empty.Rows);

@@ -91,6 +91,7 @@ namespace TALDAVIO.NavApi.Activities
         [LocalizedDisplayName(nameof(Properties.Resources.SetAppliesToIDCodeUnit_BaseURL_DisplayName))]
         [LocalizedDescription(nameof(Properties.Resources.SetAppliesToIDCodeUnit_BaseURL_Description))]
         [LocalizedCategory(nameof(Properties.Resources.Options_Category))]
+        [RequiredArgument]
         public InArgument<String> BaseURL { get; set; }
 
         #endregion

@@ -63,6 +63,7 @@ namespace TALDAVIO.NavApi.Activities
     [LocalizedDisplayName(nameof(Resources.GetItemIOSItems_BaseURL_DisplayName))]
     [LocalizedDescription(nameof(Resources.GetItemIOSItems_BaseURL_Description))]
     [LocalizedCategory(nameof(Resources.Options_Category))]
+    [RequiredArgument]
     public InArgument<String> BaseURL { get; set; }
 
     [LocalizedCategory(nameof(Resources.Options_Category))]

@@ -77,11 +77,11 @@ namespace TALDAVIO.NavApi.Activities
       {
         // Columns come from the first object's type only; later objects must expose the same
         // property names or the row assignment fails.
-        foreach (var prop in objects[0].GetType().GetProperties())
+        foreach (var prop in objects[0].GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0))
         {
-          // A Nullable<T> property type is not accepted as a DataColumn type, so such a property
-          // throws here.
-          dt.Columns.Add(prop.Name, prop.PropertyType);
+          // A Nullable<T> property type is not accepted as a DataColumn type, so its underlying type
+          // is used; a null value is stored as DBNull below.
+          dt.Columns.Add(prop.Name, Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType);
         }
       }
 
@@ -89,7 +89,7 @@ namespace TALDAVIO.NavApi.Activities
       {
         var row = dt.NewRow();
 
-        foreach (var prop in o.GetType().GetProperties())
+        foreach (var prop in o.GetType().GetProperties().Where(p => p.GetIndexParameters().Length == 0))
         {
           // DataRow cannot hold null, so null property values are stored as DBNull.
           row[prop.Name] = prop.GetValue(o) ?? DBNull.Value;

@@ -97,6 +97,7 @@ namespace TALDAVIO.NavApi.Activities
     [LocalizedDisplayName(nameof(Resources.SetAppliesToIDCodeUnit_BaseURL_DisplayName))]
     [LocalizedDescription(nameof(Resources.SetAppliesToIDCodeUnit_BaseURL_Description))]
     [LocalizedCategory(nameof(Resources.Options_Category))]
+    [RequiredArgument]
     public InArgument<String> BaseURL { get; set; }
 
     #endregion
