@@ -119,10 +119,9 @@ namespace TALDAVIO.NavApi.Activities
             string journalName = JournalName.Get(context);
             int journalLineLineNo = JournalLineLineNo.Get(context);
 
-            string Domain_Str = Domain.Get(context);
-            string Password_Str = Password.Get(context);
-            var SecurePassword_Str = SecurePassword.Get(context);
-            string Username_Str = Username.Get(context);
+            string domain = Domain.Get(context);
+            string password = Password.Get(context);
+            string username = Username.Get(context);
 
             string companyName = CompanyName.Get(context);
             // Escaping must come after Get and before the URL is built. A null company name throws
@@ -136,19 +135,19 @@ namespace TALDAVIO.NavApi.Activities
             System.Security.SecureString securePassword = SecurePassword.Get(context);
             // The plain password takes precedence. Only when it is null or empty does the
             // SecureString get read, through the NetworkCredential constructor that takes one.
-            if (String.IsNullOrEmpty(Password_Str))
+            if (String.IsNullOrEmpty(password))
             {
-                Password_Str = new NetworkCredential("", securePassword).Password;
+                password = new NetworkCredential("", securePassword).Password;
             }
             NetworkCredential credentials;
             // An empty domain is treated the same as a missing one.
-            if(String.IsNullOrEmpty(Domain_Str))
+            if(String.IsNullOrEmpty(domain))
             {
-                credentials = new NetworkCredential(Username_Str, Password_Str);
+                credentials = new NetworkCredential(username, password);
             }
             else
             {
-                credentials = new NetworkCredential(Username_Str, Password_Str, Domain_Str);
+                credentials = new NetworkCredential(username, password, domain);
             }
 
             NavService.AppliesToId_CodeUnit.ApplicationID service = new NavService.AppliesToId_CodeUnit.ApplicationID();
