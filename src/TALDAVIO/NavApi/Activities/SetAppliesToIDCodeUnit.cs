@@ -135,8 +135,6 @@ namespace TALDAVIO.NavApi.Activities
       var companyName = CompanyName.Get(context);          companyName = Uri.EscapeDataString(companyName);
       // A single trailing slash is removed so the joined URL has no double slash.
       var baseUrl = BaseURL.Get(context); if (baseUrl.EndsWith("/")) { baseUrl = baseUrl.Substring(0, baseUrl.Length - 1); }
-      // This re-reads the same argument; the value is the same as the one read above.
-      securePassword = SecurePassword.Get(context);
       // A non-empty plain password wins over the secure one.
       if (string.IsNullOrEmpty(password))
       {
